@@ -249,6 +249,8 @@ namespace PelmeNix.DegagezLesMouchesDEMO
 			uiBtnReadManual.onClick.AddListener(uiBtnReadManual_onClick);
 			uiBtnpelmenix.onClick.AddListener(uiBtnpelmenix_onClick);
 			uiBtnSound.onClick.AddListener(uiBtnSound_onClick);
+			uiBtnPlayGames.onClick.AddListener(ShowPlayGamesPanel);
+			uiBtnClosePlayGamesPanel.onClick.AddListener(ClosePlayGamesPanel);
 
 			AssetBundle soundsBundle = Singleton<AssetsLoadingHelper>.Instance.GetLoadedAssetBundle(AssetsBundlesEnum.sounds);
 			tictacaudioSource = gameObject.AddComponent<AudioSource>();
