@@ -64,12 +64,22 @@ namespace PelmeNix.DegagezLesMouchesDEMO.Tests
 			Run(FormattableString.Invariant($"tap {position.x} {position.y}"));
 		}
 
+		/// <summary>A fly of that kind whose centre no other fly covers.</summary>
+		protected static Mouche Lonely(MouchesEnum kind)
+		{
+			Mouche fly = null;
+			Until(() => (fly = Flies.FirstOrDefault(f => f.TypeMouche == kind && Alone(f))) != null);
+			return fly;
+		}
+
 		/// <summary>Taps the fly once no other fly covers its centre.</summary>
 		protected static void Hit(Mouche fly)
 		{
-			Until(() => Flies.All(other => other == fly || Distance(other, fly) > 0.5f));
+			Until(() => Alone(fly));
 			Tap(fly);
 		}
+
+		private static bool Alone(Mouche fly) => Flies.All(other => other == fly || Distance(other, fly) > 0.5f);
 
 		protected static float Distance(Component a, Component b)
 		{

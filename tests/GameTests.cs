@@ -73,19 +73,19 @@ namespace PelmeNix.DegagezLesMouchesDEMO.Tests
 		public void Taps_kill_flies_by_their_resistance()
 		{
 			Run("click uiBtnNouvellePartie");
-			var first = Flies.First(f => f.TypeMouche == MouchesEnum.Mouche_001);
+			var first = Lonely(MouchesEnum.Mouche_001);
 			Hit(first);
 			Assert.Equal("Score 1", TextOf("uiTextMouches"));
 			Assert.True(first.isFalling);
 			Assert.False(first.GetComponent<Collider2D>().enabled);
 			Assert.Equal(23, Flies.Length);
 
-			var second = Flies.First(f => f.TypeMouche == MouchesEnum.Mouche_002);
+			var second = Lonely(MouchesEnum.Mouche_002);
 			Hit(second);
 			Assert.Equal("Score 1", TextOf("uiTextMouches"));
 			Hit(second);
 			Assert.Equal("Score 3", TextOf("uiTextMouches"));
-			var third = Flies.First(f => f.TypeMouche == MouchesEnum.Mouche_003);
+			var third = Lonely(MouchesEnum.Mouche_003);
 			for (var i = 0; i < 3; i++)
 			{
 				Hit(third);
@@ -132,11 +132,12 @@ namespace PelmeNix.DegagezLesMouchesDEMO.Tests
 		public void Time_runs_out_with_a_pause_then_retry_starts_again()
 		{
 			Run("click uiBtnNouvellePartie");
-			Hit(Flies.First());
+			Hit(Lonely(MouchesEnum.Mouche_001));
 			Run("wait 15.5");
 			Assert.Equal(Color.red, Find("uiTextTempsRestant").GetComponent<Text>().color);
 			Assert.True(Playing("sf_tictac"));
 
+			var seconds = TextOf("uiTextTempsRestant").Substring(0, 2);
 			Run("click uiBtnPause");
 			Assert.True(Shown("uiMenuPanel"));
 			Assert.Empty(Flies);
@@ -144,7 +145,7 @@ namespace PelmeNix.DegagezLesMouchesDEMO.Tests
 			Run("wait 2");
 			Run("click uiBtnReprendre");
 			Assert.Equal(23, Flies.Length);
-			Assert.InRange(int.Parse(TextOf("uiTextTempsRestant").Substring(0, 2)), 15, 16);
+			Assert.InRange(int.Parse(TextOf("uiTextTempsRestant").Substring(0, 2)), int.Parse(seconds), int.Parse(seconds) + 1);
 
 			Until(() => Game.niveauTermine, 6);
 			Assert.Equal(("Time's up!", Color.red), (TextOf("uiTextMessage"), Find("uiMessagePanel").GetComponent<Image>().color));
