@@ -182,6 +182,7 @@ namespace PelmeNix.DegagezLesMouchesDEMO.Tests
 			Assert.False(Host.HasQuit);
 			Run("key Escape");
 			Assert.True(Host.HasQuit);
+			Assert.Empty(Flies);
 		}
 
 		[Fact]

@@ -86,12 +86,6 @@ namespace UnityEngine
 			}
 			Resume(false);
 			Resume(true);
-			foreach (var gameObject in doomed.ToArray())
-			{
-				Kill(gameObject);
-			}
-			doomed.Clear();
-			Input.Clear();
 			if (quitRequested && !HasQuit)
 			{
 				foreach (var component in objects.SelectMany(o => o.components).Where(c => c.enabledNow).ToArray())
@@ -100,6 +94,12 @@ namespace UnityEngine
 				}
 				HasQuit = true;
 			}
+			foreach (var gameObject in doomed.ToArray())
+			{
+				Kill(gameObject);
+			}
+			doomed.Clear();
+			Input.Clear();
 		}
 
 		internal static void Quit() => quitRequested = true;
