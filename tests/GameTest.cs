@@ -81,6 +81,23 @@ namespace PelmeNix.DegagezLesMouchesDEMO.Tests
 
 		private static bool Alone(Mouche fly) => Flies.All(other => other == fly || Distance(other, fly) > 0.5f);
 
+		/// <summary>What the action prints on standard output.</summary>
+		protected static string Printed(Action action)
+		{
+			var output = Console.Out;
+			var printed = new StringWriter();
+			Console.SetOut(printed);
+			try
+			{
+				action();
+			}
+			finally
+			{
+				Console.SetOut(output);
+			}
+			return printed.ToString();
+		}
+
 		protected static float Distance(Component a, Component b)
 		{
 			var offset = a.transform.position - b.transform.position;

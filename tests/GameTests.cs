@@ -190,19 +190,11 @@ namespace PelmeNix.DegagezLesMouchesDEMO.Tests
 		{
 			Host.Reset();
 			Console.SetIn(new StringReader("wait 0.5\nclick uiBtnQuitter\nscreen\n"));
-			var output = Console.Out;
-			var screen = new StringWriter();
-			Console.SetOut(screen);
-			try
-			{
-				Assert.Equal(0, Program.Main());
-			}
-			finally
-			{
-				Console.SetOut(output);
-			}
+			var exitCode = -1;
+			var screens = Printed(() => exitCode = Program.Main());
+			Assert.Equal(0, exitCode);
 			Assert.True(Host.HasQuit);
-			Assert.Equal(3, Regex.Matches(screen.ToString(), "volume: ").Count);
+			Assert.Equal(3, Regex.Matches(screens, "volume: ").Count);
 		}
 
 		[Fact]
@@ -244,25 +236,18 @@ namespace PelmeNix.DegagezLesMouchesDEMO.Tests
 		[Fact]
 		public void Links_open_the_manual_the_studio_and_the_store()
 		{
-			var output = Console.Out;
-			var printed = new StringWriter();
-			Console.SetOut(printed);
-			try
+			var printed = Printed(() =>
 			{
 				Run("click uiBtnReadManual");
 				Run("click uiBtnpelmenix");
 				Run("click uiBtnBuyComplete");
-			}
-			finally
-			{
-				Console.SetOut(output);
-			}
+			});
 			Assert.Equal(new[]
 			{
 				"OpenURL http://www.games-studio.example/games/flies-fly-away/manual",
 				"OpenURL http://www.games-studio.example/",
 				"OpenURL https://play.google.com/store/apps/details?id=YOUR_APP_ID",
-			}, Regex.Matches(printed.ToString(), "OpenURL .*").Select(m => m.Value.TrimEnd()));
+			}, Regex.Matches(printed, "OpenURL .*").Select(m => m.Value.TrimEnd()));
 		}
 
 		[Fact]
