@@ -35,13 +35,13 @@ namespace UnityEngine
 		{
 			var file = Directory.GetFiles(folder, name + ".*").FirstOrDefault();
 			if (file == null) return null;
-			var bytes = File.ReadAllBytes(file);
-			Object asset;
 			if (typeof(T) == typeof(TextAsset))
 			{
-				asset = new TextAsset(File.ReadAllText(file));
+				return (T)(Object)new TextAsset(File.ReadAllText(file)) { name = name };
 			}
-			else if (typeof(T) == typeof(AudioClip))
+			var bytes = File.ReadAllBytes(file);
+			Object asset;
+			if (typeof(T) == typeof(AudioClip))
 			{
 				// A canonical WAV file: 44 bytes of header, the byte rate at offset 28.
 				asset = new AudioClip { length = (bytes.Length - 44f) / BitConverter.ToInt32(bytes, 28) };

@@ -23,6 +23,9 @@ namespace UnityEngine
 
 		public static bool HasQuit { get; private set; }
 
+		/// <summary>The components of the objects that are active in the hierarchy.</summary>
+		internal static IEnumerable<Component> Live => objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components);
+
 		public static void Reset()
 		{
 			foreach (var gameObject in objects.ToArray())
@@ -68,7 +71,7 @@ namespace UnityEngine
 		{
 			Time.frameCount++;
 			Time.time += Time.deltaTime;
-			var live = objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).ToArray();
+			var live = Live.ToArray();
 			foreach (var component in live.Where(c => c.enabledNow && !c.started))
 			{
 				component.started = true;
@@ -88,7 +91,7 @@ namespace UnityEngine
 			Resume(true);
 			if (quitRequested && !HasQuit)
 			{
-				foreach (var component in objects.SelectMany(o => o.components).Where(c => c.enabledNow).ToArray())
+				foreach (var component in Live.Where(c => c.enabledNow).ToArray())
 				{
 					component.Send("OnApplicationQuit");
 				}

@@ -35,7 +35,7 @@ namespace UnityEngine
 		public static void DontDestroyOnLoad(Object target) { }
 
 		public static T FindObjectOfType<T>() where T : Object =>
-			Host.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<T>().FirstOrDefault();
+			Host.Live.OfType<T>().FirstOrDefault();
 	}
 
 	public sealed class GameObject : Object

@@ -150,8 +150,7 @@ namespace UnityEngine
 		/// <summary>With a zero direction: the enabled collider of an active object that contains the point.</summary>
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) => new RaycastHit2D
 		{
-			collider = Host.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<Collider2D>())
-				.FirstOrDefault(c => c.enabled && c.Contains(origin))
+			collider = Host.Live.OfType<Collider2D>().FirstOrDefault(c => c.enabled && c.Contains(origin))
 		};
 	}
 }
