@@ -51,6 +51,19 @@ namespace PelmeNix.DegagezLesMouchesDEMO.Tests
 		}
 
 		[Fact]
+		public void Sprites_set_in_the_scene_fill_the_screen()
+		{
+			foreach (var name in new[] { "First", "Second" })
+			{
+				var renderer = new GameObject(name).AddComponent<SpriteRenderer>();
+				renderer.sprite = Sprite.Create(new Texture2D(), new Rect(0, 0, 160, 90), Vector2.zero);
+				renderer.gameObject.AddComponent<FullscreenSprite>();
+				Host.Frame();
+				Assert.Equal(2 * Camera.main.orthographicSize * Camera.main.aspect, renderer.bounds.size.x, 3);
+			}
+		}
+
+		[Fact]
 		public void Menu_flies_follow_a_tap_on_the_menu()
 		{
 			Run("tap 100 200");

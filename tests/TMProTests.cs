@@ -13,14 +13,14 @@ namespace PelmeNix.DegagezLesMouchesDEMO.Tests
 		[Fact]
 		public void Digit_validator_takes_digits_and_moves_the_caret()
 		{
-			var text = "";
-			var caret = 3;
+			var text = "12";
+			var caret = 1;
 			var validator = new TMP_DigitValidator();
 			Assert.Equal('7', validator.Validate(ref text, ref caret, '7'));
-			Assert.Equal(4, caret);
+			Assert.Equal(("172", 2), (text, caret));
 			Assert.Equal((char)0, validator.Validate(ref text, ref caret, 'a'));
 			Assert.Equal((char)0, validator.Validate(ref text, ref caret, '/'));
-			Assert.Equal(4, caret);
+			Assert.Equal(("172", 2), (text, caret));
 		}
 
 		[Fact]

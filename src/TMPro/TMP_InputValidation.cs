@@ -13,9 +13,10 @@ namespace TMPro
         //Custom text input validation function
         public override char Validate(ref string text, ref int pos, char ch)
         {
-            // Returning (char)0 rejects the character. An accepted digit moves the caret by one.
+            // Returning (char)0 rejects the character. An accepted digit is inserted at the caret, which moves by one.
             if (ch >= '0' && ch <= '9') // Digits are the only valid input for this lineType
             {
+                text = text.Insert(pos, ch.ToString());
                 pos += 1;
                 return ch;
             }

@@ -264,7 +264,7 @@ namespace PelmeNix.DegagezLesMouchesDEMO
 				if (tictac_clip != null)
 				{
 					if (!object.Equals(tictac_clip.loadState, AudioDataLoadState.Loading)
-						|| !object.Equals(tictac_clip.loadState, AudioDataLoadState.Loaded))
+						&& !object.Equals(tictac_clip.loadState, AudioDataLoadState.Loaded))
 					{
 						tictac_clip.LoadAudioData();
 					}
@@ -282,7 +282,7 @@ namespace PelmeNix.DegagezLesMouchesDEMO
 				if (dring_clip != null)
 				{
 					if (!object.Equals(dring_clip.loadState, AudioDataLoadState.Loading)
-						|| !object.Equals(dring_clip.loadState, AudioDataLoadState.Loaded))
+						&& !object.Equals(dring_clip.loadState, AudioDataLoadState.Loaded))
 					{
 						dring_clip.LoadAudioData();
 					}
@@ -424,7 +424,7 @@ namespace PelmeNix.DegagezLesMouchesDEMO
 					if (!niveauTermine)
 					{
 						depart = System.DateTime.Now - System.TimeSpan.FromSeconds(tempsRestantSecondes);
-						if (tempsRestantSecondes <= 5.0)
+						if ((dureeDuRoundActuel.TotalSeconds - tempsRestantSecondes) <= 5.0)
 						{
 							tictacaudioSource.UnPause();
 						}

@@ -8,7 +8,7 @@ namespace PelmeNix.DegagezLesMouchesDEMO
 
 		#region public Fields
 
-		public static bool fullscreened;
+		public bool fullscreened;
 		public Vector3 initialLocalScale;
 
 		#endregion public Fields
@@ -19,19 +19,12 @@ namespace PelmeNix.DegagezLesMouchesDEMO
 		{
 			lock (syncobj)
 			{
+			initialLocalScale = transform.localScale;
 			if (!fullscreened)
 			{
 				SetFullScreen();
 			}
 		}
-		}
-
-		private void Start()
-		{
-			lock (syncobj)
-			{
-			initialLocalScale = transform.localScale;
-			}
 		}
 
 		// Update is called once per frame

@@ -91,8 +91,8 @@ namespace PelmeNix.DegagezLesMouchesDEMO
 
         void MoveAround()
         {
-            var moveX = _randomizer.Next(-1, 2) * Time.fixedDeltaTime * 0.75f * Vitesse;
-            var moveY = _randomizer.Next(-1, 2) * Time.fixedDeltaTime * 0.75f * Vitesse;
+            var moveX = _randomizer.Next(-1, 2) * Time.deltaTime * 0.75f * Vitesse;
+            var moveY = _randomizer.Next(-1, 2) * Time.deltaTime * 0.75f * Vitesse;
             var nextMove = new Vector3(transform.position.x + moveX, transform.position.y + moveY, transform.position.z);
 
             transform.position = nextMove;

@@ -63,7 +63,7 @@ namespace PelmeNix.DegagezLesMouchesDEMO
                 musicAudioSource.clip = musicBundle.LoadAsset<AudioClip>(musicAudioClipName);
                 if (musicAudioSource.clip != null)
                 {
-                    if (!(musicAudioSource.clip.loadState == AudioDataLoadState.Loaded && musicAudioSource.clip.loadState == AudioDataLoadState.Loading))
+                    if (!(musicAudioSource.clip.loadState == AudioDataLoadState.Loaded || musicAudioSource.clip.loadState == AudioDataLoadState.Loading))
                     {
                         musicAudioSource.clip.LoadAudioData();
                     }
@@ -103,7 +103,7 @@ namespace PelmeNix.DegagezLesMouchesDEMO
                 var spriteToChange = backgroundsBundle.LoadAsset<Sprite>(backgroundName);
                 background.GetComponent<SpriteRenderer>().sprite = spriteToChange;
             }
-            FullscreenSprite.fullscreened = false;
+            background.GetComponent<FullscreenSprite>().fullscreened = false;
         }
 
         private List<GameObject> InitializeMouches(int levelNumber, bool bossLevel = false, bool placerLesSprites = false)

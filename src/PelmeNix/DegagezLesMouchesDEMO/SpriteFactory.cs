@@ -119,7 +119,7 @@ namespace PelmeNix.DegagezLesMouchesDEMO
                     var clipIdle = soundsBundle.LoadAsset<AudioClip>(MOUCHE_IDLE_AUDIO_FILE);
                     if (clipIdle != null)
                     {
-                        if (!(clipIdle.loadState == AudioDataLoadState.Loaded && clipIdle.loadState == AudioDataLoadState.Loading))
+                        if (!(clipIdle.loadState == AudioDataLoadState.Loaded || clipIdle.loadState == AudioDataLoadState.Loading))
                         {
                             clipIdle.LoadAudioData();
                         }
@@ -139,7 +139,7 @@ namespace PelmeNix.DegagezLesMouchesDEMO
                     var clipTouched = soundsBundle.LoadAsset<AudioClip>(MOUCHE_TOUCHED_AUDIO_FILE);
 					if (clipTouched != null)
 					{
-						if (!(clipTouched.loadState == AudioDataLoadState.Loaded && clipTouched.loadState == AudioDataLoadState.Loading))
+						if (!(clipTouched.loadState == AudioDataLoadState.Loaded || clipTouched.loadState == AudioDataLoadState.Loading))
 						{
 							clipTouched.LoadAudioData();
 						}
