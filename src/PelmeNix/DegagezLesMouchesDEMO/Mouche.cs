@@ -147,10 +147,10 @@ namespace PelmeNix.DegagezLesMouchesDEMO
                     uiBarRectTransformPanelHeigth = uiBarRectTransformPanel.rect.height;
                 }
 
-                minX = Camera.main.ScreenToWorldPoint(new Vector3(0, 0, 0)).x + (float)objectBounds.size.x / 2; //clampeo le plan X à gauche
-                maxX = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, 0, 0)).x - (float)objectBounds.size.x / 2; //clampeo le plan X à droite
-                minY = Camera.main.ScreenToWorldPoint(new Vector3(0, 0, 0)).y + (float)objectBounds.size.y / 2; //clampeo le plan Y en bas
-                maxY = Camera.main.ScreenToWorldPoint(new Vector3(0, Screen.height - uiBarRectTransformPanelHeigth, 0)).y - (float)objectBounds.size.y / 2; //clampeo le plan Y en haut
+                minX = Camera.main.ScreenToWorldPoint(new Vector3(0, 0, 0)).x + objectBounds.size.x / 2; //clampeo le plan X à gauche
+                maxX = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, 0, 0)).x - objectBounds.size.x / 2; //clampeo le plan X à droite
+                minY = Camera.main.ScreenToWorldPoint(new Vector3(0, 0, 0)).y + objectBounds.size.y / 2; //clampeo le plan Y en bas
+                maxY = Camera.main.ScreenToWorldPoint(new Vector3(0, Screen.height - uiBarRectTransformPanelHeigth, 0)).y - objectBounds.size.y / 2; //clampeo le plan Y en haut
             }
         }
 

@@ -87,7 +87,7 @@ namespace PelmeNix.DegagezLesMouchesDEMO
 
                 this.PlaceSprites(sprites);
 
-                return sprites as List<GameObject>;
+                return sprites;
             }
         }
 

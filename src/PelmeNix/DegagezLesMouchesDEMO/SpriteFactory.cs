@@ -114,7 +114,7 @@ namespace PelmeNix.DegagezLesMouchesDEMO
                 {
                     audioSourceIdle.playOnAwake = true;
                     audioSourceIdle.volume = 0.2f;
-                    audioSourceIdle.pitch *= (float)(1f + ((int)moucheType / 10f));
+                    audioSourceIdle.pitch *= 1f + ((int)moucheType / 10f);
 
                     var clipIdle = soundsBundle.LoadAsset<AudioClip>(MOUCHE_IDLE_AUDIO_FILE);
                     if (clipIdle != null)
@@ -134,7 +134,7 @@ namespace PelmeNix.DegagezLesMouchesDEMO
 				{
 					audioSourceTouched.playOnAwake = false;
 					audioSourceTouched.volume = 1f;
-					audioSourceTouched.pitch *= (float)(1f + ((int)moucheType / 10f));
+					audioSourceTouched.pitch *= 1f + ((int)moucheType / 10f);
 
                     var clipTouched = soundsBundle.LoadAsset<AudioClip>(MOUCHE_TOUCHED_AUDIO_FILE);
 					if (clipTouched != null)
