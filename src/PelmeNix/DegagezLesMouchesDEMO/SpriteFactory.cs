@@ -101,12 +101,12 @@ namespace PelmeNix.DegagezLesMouchesDEMO
 
                 var isMouchBoss = moucheType.ToString().Contains("_Boss_");
 
-                var msc = go.AddComponent<Mouche>();
-                if (msc != null)
+                var mouche = go.AddComponent<Mouche>();
+                if (mouche != null)
 				{
-                    msc.TypeMouche = moucheType;
-                    msc.Vitesse = ((int)moucheType * 5) + 1;
-                    msc.Resistance = ((int)moucheType) + 1;
+                    mouche.TypeMouche = moucheType;
+                    mouche.Vitesse = ((int)moucheType * 5) + 1;
+                    mouche.Resistance = ((int)moucheType) + 1;
                 }
 
                 var audioSourceIdle = go.AddComponent<AudioSource>();
